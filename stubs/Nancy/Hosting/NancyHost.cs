@@ -22,9 +22,9 @@ namespace Nancy.Hosting.Self
         public UrlReservations UrlReservations { get; set; } = new UrlReservations();
 
         /// <summary>
-        /// True serves the base URI on every host name; false keeps it on the host it names.
+        /// Kept as a setting only: the base URI is always served on the host it names.
         /// </summary>
-        public bool RewriteLocalhost { get; set; } = true;
+        public bool RewriteLocalhost { get; set; }
     }
 
     public class NancyHost : IDisposable
@@ -36,13 +36,7 @@ namespace Nancy.Hosting.Self
         public NancyHost(HostConfiguration configuration, Uri baseUri)
         {
             _baseUri = baseUri;
-            var prefix = baseUri.GetLeftPart(UriPartial.Path);
-            if (configuration.RewriteLocalhost && baseUri.IsLoopback)
-            {
-                prefix = prefix.Replace("//" + baseUri.Host, "//+");
-            }
-
-            _listener.Prefixes.Add(prefix.EndsWith("/") ? prefix : prefix + "/");
+            _listener.Prefixes.Add(baseUri.ToString());
         }
 
         public void Start()
